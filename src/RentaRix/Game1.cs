@@ -1023,7 +1023,7 @@ namespace Zombie_Game
                     }
                     if (j != 19)
                     {
-                        if (Score < HScore[j + 1])
+                        if (Score <= HScore[j + 1])
                         {
                             HScore[j] = Score;
                             try
@@ -1052,6 +1052,7 @@ namespace Zombie_Game
             }
             
             SaveData();
+            Score = 0;
             if (music == true)
             {
                 cue.Stop(AudioStopOptions.Immediate);
