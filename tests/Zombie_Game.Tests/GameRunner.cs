@@ -107,12 +107,21 @@ namespace Zombie_Game.Tests
             return File.ReadAllLines(Path.Combine(DataFolder, Global.containerName, Global.fileName_options));
         }
 
+        // From the title into the menu, then each key once the selection takes keys again.
+        public void Menu(params int[] keys)
+        {
+            Press(T);
+            foreach (int key in keys)
+            {
+                Frames(21);
+                Press(key);
+            }
+        }
+
         // Title, menu, Play, and the story until the first wave runs.
         public void StartPlay()
         {
-            Press(T);
-            Frames(21);
-            Press(Enter);
+            Menu(Enter);
             Assert.Equal("play", State);
             Assert.True(Until(() => !Get<bool>("story"), 1000));
         }

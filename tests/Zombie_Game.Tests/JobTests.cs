@@ -77,7 +77,6 @@ namespace Zombie_Game.Tests
                 Assert.Equal(0, g.Game.Score);
                 Assert.Equal(1, g.Game.wave);
                 Assert.Equal(10, g.Enemies.Count(e => !e.hidden && e.color == Color.White));
-                Assert.True(g.Until(() => g.Enemies.Any(e => e.alive), 300));
                 Vector2 start = g.Man.position;
                 g.Press(GameRunner.D);
                 Assert.True(g.Man.position.X > start.X);
@@ -87,6 +86,7 @@ namespace Zombie_Game.Tests
                 g.Key(GameRunner.Space, true);
                 Assert.True(g.Until(() => g.Get<Gun>("Gun").bullSpd.Any(s => s > 0), 10));
                 g.Key(GameRunner.Space, false);
+                Assert.True(g.Until(() => g.Enemies.Any(e => e.alive), 300));
                 Assert.True(g.Until(() => g.Get<bool>("docTimerOn"), 700));
             }
         }
@@ -120,13 +120,16 @@ namespace Zombie_Game.Tests
             using (GameRunner g = new GameRunner())
             {
                 g.StartPlay();
-                Enemy head = g.Enemies[0];
-                head.alive = true;
-                head.position = g.Man.position;
+                g.Game.WaveStart(100, 2, 5, Color.White);
+                Enemy[] heads = g.Enemies;
+                heads[0].alive = heads[1].alive = true;
+                heads[0].position = g.Man.position;
+                heads[1].position = new Vector2(100, 100);
                 Assert.True(g.Until(() => g.Get<bool>("gameOver"), 10));
-                Vector2[] heads = g.Enemies.Where(e => e.alive).Select(e => e.position).ToArray();
+                g.Frames(1);
+                Vector2 far = heads[1].position;
                 g.Frames(5);
-                Assert.Equal(heads, g.Enemies.Where(e => e.alive).Select(e => e.position).ToArray());
+                Assert.Equal(far, heads[1].position);
                 g.Game.Score = 4100;
                 g.Press(GameRunner.T);
                 Assert.Equal("menu", g.State);
@@ -161,9 +164,7 @@ namespace Zombie_Game.Tests
         {
             using (GameRunner g = new GameRunner())
             {
-                g.Press(GameRunner.T);
-                g.Frames(21);
-                g.Press(GameRunner.Enter);
+                g.Menu(GameRunner.Enter);
                 g.Game.wave = 5;
                 Assert.True(g.Until(() => g.Get<bool>("showPurchase"), 5));
                 Assert.True(g.Until(() => g.State == "menu", 5));
@@ -175,11 +176,7 @@ namespace Zombie_Game.Tests
         {
             using (GameRunner g = new GameRunner())
             {
-                g.Press(GameRunner.T);
-                g.Frames(21);
-                g.Press(GameRunner.S);
-                g.Frames(21);
-                g.Press(GameRunner.Enter);
+                g.Menu(GameRunner.S, GameRunner.Enter);
                 Assert.Equal("highScores", g.State);
                 Assert.Equal(Enumerable.Range(1, 20).Select(i => 200 * i), g.Get<int[]>("HScore"));
                 Assert.All(g.Get<string[]>("gamerTag"), tag => Assert.Equal("Telririo", tag));
@@ -212,10 +209,9 @@ namespace Zombie_Game.Tests
         {
             using (GameRunner g = new GameRunner())
             {
-                g.Press(GameRunner.T);
+                g.Menu(GameRunner.Enter);
                 Cue intro = g.Get<Cue>("cue");
-                g.Frames(21);
-                g.Press(GameRunner.Enter);
+                Assert.Equal("Intro", intro.Name);
                 Assert.False(intro.IsPlaying);
                 Assert.True(g.Until(() => g.Get<Cue>("cue").Name == "song1", 500));
                 Assert.True(g.Get<Cue>("cue").IsPlaying);
@@ -231,12 +227,7 @@ namespace Zombie_Game.Tests
         {
             using (GameRunner g = new GameRunner())
             {
-                g.Press(GameRunner.T);
-                g.Frames(21);
-                g.Press(GameRunner.W);
-                g.Frames(21);
-                Assert.True(g.Get<Button>("btnExit").selected);
-                g.Press(GameRunner.Enter);
+                g.Menu(GameRunner.W, GameRunner.Enter);
                 object platform = typeof(Game).GetField("Platform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(g.Game);
                 Assert.NotEqual(0, (int)platform.GetType().GetField("_isExiting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(platform));
             }

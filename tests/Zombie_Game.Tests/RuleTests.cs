@@ -137,7 +137,7 @@ namespace Zombie_Game.Tests
         {
             using (GameRunner g = new GameRunner())
             {
-                g.Press(GameRunner.T);
+                g.Menu();
                 g.Game.Score = 3100;
                 g.Game.menuReturn(frame);
                 string[] table = g.SavedTable();
@@ -154,7 +154,7 @@ namespace Zombie_Game.Tests
         {
             using (GameRunner g = new GameRunner())
             {
-                g.Press(GameRunner.T);
+                g.Menu();
                 g.Game.Score = 3000;
                 g.Game.menuReturn(frame);
                 Assert.Equal(new[] { "2600", "Telririo", "2800", "Telririo", "3000", "Guest", "3000", "Telririo", "3200" }, g.SavedTable().Skip(22).Take(9));
@@ -167,6 +167,7 @@ namespace Zombie_Game.Tests
             using (GameRunner g = new GameRunner())
             {
                 g.StartPlay();
+                g.Game.WaveStart(100, 1, 5, Color.White);
                 Enemy head = g.Enemies[0];
                 head.alive = true;
                 head.life = 1;
@@ -210,6 +211,7 @@ namespace Zombie_Game.Tests
             using (GameRunner g = new GameRunner())
             {
                 g.StartPlay();
+                g.Game.WaveStart(100, 1, 5, Color.White);
                 Enemy[] heads = g.Enemies;
                 heads[0].alive = true;
                 heads[0].position = g.Man.position + new Vector2(40, 0);
@@ -218,6 +220,7 @@ namespace Zombie_Game.Tests
                     g.Press(i % 2 == 0 ? GameRunner.A : GameRunner.D);
                 Assert.False(heads[0].alive);
                 Assert.False(g.Man.death);
+                g.Game.WaveStart(100, 3, 5, Color.White);
                 heads[1].alive = heads[2].alive = true;
                 heads[1].position = g.Man.position + new Vector2(40, 0);
                 heads[2].position = g.Man.position - new Vector2(40, 0);
