@@ -15,13 +15,14 @@ namespace Zombie_Game.Tests
     // controllers as pads; its saves go to a folder of its own.
     sealed class GameRunner : IDisposable
     {
-        public const int T = 't', W = 'w', A = 'a', S = 's', D = 'd', J = 'j', E = 'e', Space = ' ', Enter = '\r';
-        public const int ButtonA = 0, Start = VirtualGamePad.startButton;
+        public const int T = 't', W = 'w', A = 'a', S = 's', D = 'd', J = 'j', Space = ' ', Enter = '\r';
+        public const int Start = VirtualGamePad.startButton;
 
         public readonly Game1 Game;
         public readonly string DataFolder;
         public readonly IntPtr[] Pads;
         readonly object platform;
+        readonly MethodInfo runLoop;
 
         [DllImport("libSDL2-2.0.so.0")]
         static extern int SDL_PushEvent(byte[] sdlEvent);
@@ -36,6 +37,7 @@ namespace Zombie_Game.Tests
             GraphicsDeviceManager graphics = (GraphicsDeviceManager)Game.Services.GetService(typeof(Microsoft.Xna.Framework.Graphics.IGraphicsDeviceService));
             graphics.PreparingDeviceSettings += (s, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 0;
             platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            runLoop = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
             Pads = Enumerable.Range(0, pads).Select(i => VirtualGamePad.Attach()).ToArray();
             Frames(3);
         }
@@ -45,7 +47,7 @@ namespace Zombie_Game.Tests
         {
             for (int i = 0; i < count; i++)
             {
-                platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(platform, null);
+                runLoop.Invoke(platform, null);
                 Game.RunOneFrame();
             }
         }
@@ -85,6 +87,12 @@ namespace Zombie_Game.Tests
         public T Get<T>(string field)
         {
             return (T)typeof(Game1).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+        }
+
+        // How often the game asked MonoGame to leave its run loop.
+        public int ExitRequests
+        {
+            get { return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform); }
         }
 
         public string State

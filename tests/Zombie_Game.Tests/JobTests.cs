@@ -228,8 +228,7 @@ namespace Zombie_Game.Tests
             using (GameRunner g = new GameRunner())
             {
                 g.Menu(GameRunner.W, GameRunner.Enter);
-                object platform = typeof(Game).GetField("Platform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(g.Game);
-                Assert.NotEqual(0, (int)platform.GetType().GetField("_isExiting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(platform));
+                Assert.NotEqual(0, g.ExitRequests);
             }
         }
     }
