@@ -92,7 +92,8 @@ namespace Zombie_Game
 
                 //Body Collision rectangle
                 //Below makes it so that the collisionbox is always vertically aligned (0 or 180 rotation, which is facing left or right)
-                if (((225 < rotation) && (rotation < 315)) || ((45 < rotation) && (rotation < 135)))
+                float facing = (rotation % 360 + 360) % 360;//rotation can be below 0 or past 360 from turning and aiming
+                if (((225 < facing) && (facing < 315)) || ((45 < facing) && (facing < 135)))
                 {
 
                     collisionBox = new Rectangle((int)(position.X - (frameHeight*scaleMult) / 2), (int)(position.Y - (frameWidth*scaleMult) / 2), (int)(frameHeight*scaleMult), (int)(frameWidth*scaleMult));

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -83,9 +84,16 @@ namespace Zombie_Game.Tests
                 float rotation = g.Man.rotation;
                 g.Press(GameRunner.J);
                 Assert.True(g.Man.rotation < rotation);
+                g.Key(GameRunner.J, true);
+                Assert.True(g.Until(() => g.Man.rotation < -90, 40));
+                g.Key(GameRunner.J, false);
                 g.Key(GameRunner.Space, true);
-                Assert.True(g.Until(() => g.Get<Gun>("Gun").bullSpd.Any(s => s > 0), 10));
+                Gun gun = g.Get<Gun>("Gun");
+                Assert.True(g.Until(() => gun.bullSpd.Any(s => s > 0), 10));
                 g.Key(GameRunner.Space, false);
+                g.Frames(1);
+                Rectangle shot = g.Get<Obj[]>("Bullet")[Array.FindIndex(gun.bullSpd, s => s > 0)].collisionBox;
+                Assert.True(shot.Height > shot.Width);
                 Assert.True(g.Until(() => g.Enemies.Any(e => e.alive), 300));
                 Assert.True(g.Until(() => g.Get<bool>("docTimerOn"), 700));
             }
