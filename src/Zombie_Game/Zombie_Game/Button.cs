@@ -67,7 +67,7 @@ namespace Zombie_Game
                     timer = 20;
                 }
 
-                if (((int)gamePad.Buttons.A) > 0)
+                if (gamePad.Buttons.A > 0)
                     pressed = true;
 
                 if (gamePad.ThumbSticks.Left.Y > 0)

@@ -161,7 +161,7 @@ namespace Zombie_Game
                 if (alive == false)
                 {
                     Vector2 enemyOrigin = new Vector2(frameWidth / 2, frameHeight / 2);
-                    spriteBatch.Draw(spritePic, position, rectangle, color, (float)MathHelper.ToRadians(rotation), origin, scale * scaleMult, SpriteEffects.None, 0);
+                    spriteBatch.Draw(spritePic, position, rectangle, color, MathHelper.ToRadians(rotation), origin, scale * scaleMult, SpriteEffects.None, 0);
                 }
                 base.Draw(spriteBatch);
             }

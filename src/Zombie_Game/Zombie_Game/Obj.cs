@@ -88,7 +88,7 @@ namespace Zombie_Game
             if (alive == true && hidden == false)
             {
                 Vector2 sprOrigin = new Vector2((frameWidth*scaleMult)/2, (frameHeight*scaleMult) / 2);
-                spriteBatch.Draw(spritePic, position, rectangle, color, (float)MathHelper.ToRadians(rotation), origin, scale*scaleMult, SpriteEffects.None, 0);
+                spriteBatch.Draw(spritePic, position, rectangle, color, MathHelper.ToRadians(rotation), origin, scale*scaleMult, SpriteEffects.None, 0);
 
                 //Body Collision rectangle
                 //Below makes it so that the collisionbox is always vertically aligned (0 or 180 rotation, which is facing left or right)
@@ -114,8 +114,8 @@ namespace Zombie_Game
         {
            float spdtotalH = (float)(Math.Cos(MathHelper.ToRadians(dir)));
            float spdtotalV = (float)(Math.Sin(MathHelper.ToRadians(dir)));
-                position.X += pix * (float)spdtotalH;
-                position.Y += pix * (float)spdtotalV;      
+                position.X += pix * spdtotalH;
+                position.Y += pix * spdtotalV;      
 
          }
         public virtual void GetManPos(Rectangle manCollisionBox, Vector2 manPosition)

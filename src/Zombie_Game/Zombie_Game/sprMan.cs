@@ -131,7 +131,7 @@ namespace Zombie_Game
                     if (gamePadState.ThumbSticks.Right.Length() > .02)
                     {
                         fire = true;
-                        rotation = -(float)Math.Atan2(gamePadState.ThumbSticks.Right.Y, (double)gamePadState.ThumbSticks.Right.X);
+                        rotation = -(float)Math.Atan2(gamePadState.ThumbSticks.Right.Y, gamePadState.ThumbSticks.Right.X);
                         rotation = MathHelper.ToDegrees(rotation);
                     }
 
