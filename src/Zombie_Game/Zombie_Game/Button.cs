@@ -41,7 +41,6 @@ namespace Zombie_Game
         
         public void Draw(SpriteBatch spriteBatch)
         {
-            Vector2 origin = new Vector2(frameWidth / 2, frameHeight / 2);
             spriteBatch.Draw(spritePic, position, rectangle, color, 0f, new Vector2(0,0), 1.3f, SpriteEffects.None, 0);
         }
 

@@ -160,7 +160,6 @@ namespace Zombie_Game
             {
                 if (alive == false)
                 {
-                    Vector2 enemyOrigin = new Vector2(frameWidth / 2, frameHeight / 2);
                     spriteBatch.Draw(spritePic, position, rectangle, color, MathHelper.ToRadians(rotation), origin, scale * scaleMult, SpriteEffects.None, 0);
                 }
                 base.Draw(spriteBatch);
@@ -175,9 +174,6 @@ namespace Zombie_Game
             float dy;
             dx = x - x2;
             dy = y - y2;
-            float xsize = dx;
-            float ysize = dy;
-            float ratio = Math.Abs(ysize / xsize);
             float dir;
             dir = MathHelper.ToDegrees((float)(Math.Atan2(dy, dx)));
             dir = (dir - 180) % 360;

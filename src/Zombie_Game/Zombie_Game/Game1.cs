@@ -269,11 +269,6 @@ namespace Zombie_Game
                 }
                 titleKey = Keyboard.GetState();
 
-                GamePadState gs = GamePad.GetState(PlayerIndex.One);
-                GamePadState gs2 = GamePad.GetState(PlayerIndex.Two);
-                GamePadState gs3 = GamePad.GetState(PlayerIndex.Three);
-                GamePadState gs4 = GamePad.GetState(PlayerIndex.Four);
-
                 if (titleKey.IsKeyDown(Keys.T))
                 {
                     if (music == true)

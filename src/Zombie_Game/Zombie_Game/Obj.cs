@@ -87,7 +87,6 @@ namespace Zombie_Game
         {
             if (alive == true && hidden == false)
             {
-                Vector2 sprOrigin = new Vector2((frameWidth*scaleMult)/2, (frameHeight*scaleMult) / 2);
                 spriteBatch.Draw(spritePic, position, rectangle, color, MathHelper.ToRadians(rotation), origin, scale*scaleMult, SpriteEffects.None, 0);
 
                 //Body Collision rectangle
