@@ -112,7 +112,7 @@ namespace Zombie_Game.Tests
 
         public string[] SavedTable()
         {
-            return File.ReadAllLines(Path.Combine(DataFolder, Global.containerName, Global.fileName_options));
+            return File.ReadAllLines(Path.Combine(DataFolder, Global.containerName, Global.fileName_highScores));
         }
 
         // From the title into the menu, then each key once the selection takes keys again.

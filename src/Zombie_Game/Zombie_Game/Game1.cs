@@ -1176,12 +1176,12 @@ namespace Zombie_Game
         {
             try
             {
-                if (Global.SaveDevice.FileExists(Global.containerName, Global.fileName_options))
+                if (Global.SaveDevice.FileExists(Global.containerName, Global.fileName_highScores))
                 {
                     // Load stuff
                     Global.SaveDevice.Load(
                         Global.containerName,
-                        Global.fileName_options,
+                        Global.fileName_highScores,
                         (stream) =>
                         {
                             using (StreamReader reader = new StreamReader(stream))
@@ -1253,7 +1253,7 @@ namespace Zombie_Game
                     // Save stuff
                     Global.SaveDevice.SaveAsync(
                         Global.containerName,
-                        Global.fileName_options,
+                        Global.fileName_highScores,
                         (stream) =>
                         {
                             using (StreamWriter writer = new StreamWriter(stream))

@@ -6,8 +6,8 @@ namespace Zombie_Game
     {
         public static IAsyncSaveDevice SaveDevice;
 
-        // The filename/container name for our options file
-        public static string fileName_options = "HighScore";
+        // The filename/container name for our high score file
+        public static string fileName_highScores = "HighScore";
         public static string containerName = "OverLoadHighScores";
     }
 }
